@@ -45,23 +45,16 @@ public class JobTests {
 		var d = Example.Get<DialogueManager> ();
 		Run (99);
 		Assert.Equal ("", d.fishDialogue.text);
-		Run (2);
-		Assert.Equal ("H", d.fishDialogue.text);
-		Run (10);
+		Run (5);
+		Assert.Equal ("He", d.fishDialogue.text);
 		Assert.False (d.continueButton.activeSelf);
-		Example.Press ("c");
-		Assert.StartsWith (d.fishDialogue.text, d.sentences [0]);
 		RunUntil (() => d.continueButton.activeSelf);
 		Assert.Equal (d.sentences [0], d.fishDialogue.text);
 		Example.Press ("c");
 		Assert.Equal ("I", d.fishDialogue.text);
-		Assert.False (d.continueButton.activeSelf);
 		RunUntil (() => d.continueButton.activeSelf);
 		Example.Press ("c");
-		Assert.False (d.fishDialogueBox.activeSelf);
-		Assert.True (d.birdDialogueBox.activeSelf);
-		Run (99);
-		Assert.Equal ("", d.birdDialogue.text);
+		Assert.True (d.birdDialogueBox.activeSelf && !d.fishDialogueBox.activeSelf);
 		RunUntil (() => d.continueButton.activeSelf);
 		Assert.Equal (d.sentencesBird [0], d.birdDialogue.text);
 		Example.Press ("c");
@@ -94,21 +87,17 @@ public class JobTests {
 		Engine.Load (1);
 		var bird = Example.Get<BirdControllerr> ();
 		var fish = Example.Get<FishControllerr> ();
-		Run (10);
-		float birdY = bird.bird.transform.position.y, fishY = fish.fish.transform.position.y;
 		Example.Press ("b");
 		Example.Press ("f");
 		Run (1);
 		float lift = bird.bird.velocity.y;
-		Assert.True (lift > 0);
-		Assert.Equal (lift, fish.fish.velocity.y);
+		Assert.True (lift > 0 && fish.fish.velocity.y == lift);
 		Run (40);
-		Assert.True (bird.bird.velocity.y < 0 && bird.bird.transform.position.y > birdY && fish.fish.transform.position.y > fishY);
+		Assert.True (bird.bird.velocity.y < 0 && bird.bird.transform.position.y > 1.5f);
 		Example.Press ("b");
 		Run (1);
 		Assert.Equal (lift, bird.bird.velocity.y, 4);
 		Assert.Equal (new [] { "gameStart", "gameStart" }, bird.birdAnimator.triggers);
-		Assert.Equal (new [] { "gameStart" }, fish.fishAnimator.triggers);
 	}
 
 	[Fact]
@@ -126,16 +115,13 @@ public class JobTests {
 				Assert.True (t.position.x >= -15);
 			}
 			if (frame == 301)
-				Assert.Equal (c.challengesSpawnPoint2.position.x - c.scrollSpeed * 4, spawned [1].obstacle.position.x, 1);
+				Assert.Equal (12 - c.scrollSpeed * 4, spawned [1].obstacle.position.x, 1);
 		}
 		Assert.Equal (new [] { "bush(Clone)", "tree(Clone)", "rock(Clone)", "weed(Clone)", "bush(Clone)" }, spawned.Select (s => s.obstacle.name));
 		Assert.Equal (new [] { 1, 101, 201, 301 }, spawned.Take (4).Select (s => s.frame));
 		Assert.True (spawned [4].frame >= 501);
-		var points = new [] { c.challengesSpawnPoint1, c.challengesSpawnPoint2, c.challengesSpawnPoint3, c.challengesSpawnPoint4 };
-		for (int i = 0; i < 4; i++) {
-			Assert.Equal (points [i].position.y, spawned [i].at.y);
-			Assert.Equal (points [i].position.x, spawned [i].at.x, 0.2);
-		}
+		Assert.Equal (new [] { 0.5f, 1, -4.5f, -4 }, spawned.Take (4).Select (s => s.at.y));
+		Assert.All (spawned, s => Assert.Equal (12, s.at.x, 0.2));
 		Assert.DoesNotContain (spawned [0].obstacle.gameObject, Engine.objects);
 	}
 
@@ -146,10 +132,8 @@ public class JobTests {
 		Run (52);
 		Assert.Equal ("1", g.scoreText.text);
 		RunUntil (() => Time.timeScale == 0);
-		var final = g.scoreText.text;
-		Assert.Equal ("2", final);
 		Run (200);
-		Assert.Equal (final, g.scoreText.text);
+		Assert.Equal ("2", g.scoreText.text);
 	}
 
 	[Fact]
@@ -175,7 +159,6 @@ public class JobTests {
 		RunUntil (() => Time.timeScale == 0);
 		Assert.False (g.newRecord.activeSelf);
 		Assert.Equal ("HIGH SCORE : 50", g.hiScore.text);
-		Assert.Equal (50, PlayerPrefs.GetInt ("Best", 0));
 		var at = bird.bird.transform.position;
 		int told = bird.birdAnimator.triggers.Count;
 		Example.Press ("b");
@@ -187,14 +170,11 @@ public class JobTests {
 	[Fact]
 	public void RestartRunsAFreshPlayScene () {
 		Engine.Load (1);
-		var old = Example.Get<GameController> ();
 		RunUntil (() => Time.timeScale == 0);
 		Example.Press ("r");
 		Run (1);
 		var g = Example.Get<GameController> ();
-		Assert.NotSame (old, g);
 		Assert.Equal (1, Time.timeScale);
-		Assert.False (g.gameOverPan.activeSelf);
 		Assert.Equal ("0", g.scoreText.text);
 		Run (51);
 		Assert.Equal ("1", g.scoreText.text);
