@@ -254,13 +254,13 @@ namespace UnityEngine {
 				s.Call ("Start");
 			}
 			var colliders = live.SelectMany (o => o.components.OfType<BoxCollider2D> ()).ToList ();
+			var bodies = live.SelectMany (o => o.components.OfType<Rigidbody2D> ()).ToList ();
 			fixedTime += Time.deltaTime;
 			while (Time.timeScale > 0 && fixedTime >= fixedStep) {
 				fixedTime -= fixedStep;
 				Time.inFixedStep = true;
 				scripts.ForEach (s => s.Call ("FixedUpdate"));
-				foreach (var body in live.SelectMany (o => o.components.OfType<Rigidbody2D> ()))
-					body.Step (fixedStep, colliders);
+				bodies.ForEach (b => b.Step (fixedStep, colliders));
 				Time.inFixedStep = false;
 			}
 			scripts.ForEach (s => s.Call ("Update"));
