@@ -55,23 +55,23 @@ public class ChallengeController : MonoBehaviour {
 
 		GameObject newChallenge1 = Instantiate(challenges1[Random.Range(0, challenges1.Length)], challengesSpawnPoint1.position, Quaternion.identity);
 		newChallenge1.transform.parent=gameObject.transform;
-		counter = 1f;
+		counter = 2f;
 		yield return new WaitForSeconds(1/frequency);
 		GameObject newChallenge2 = Instantiate(challenges2[Random.Range(0,challenges2.Length)],challengesSpawnPoint2.position,Quaternion.identity);
 		newChallenge2.transform.parent=gameObject.transform;
-		counter=1f;
+		counter=2f;
 		yield return new WaitForSeconds(1/frequency);
 		GameObject newChallenge3 = Instantiate(challenges3[Random.Range(0,challenges3.Length)],challengesSpawnPoint3.position,Quaternion.identity);
 		newChallenge3.transform.parent=gameObject.transform;
-		counter=1f;
+		counter=2f;
 		yield return new WaitForSeconds(1/frequency);
 		GameObject newChallenge4 = Instantiate(challenges4[Random.Range(0,challenges4.Length)],challengesSpawnPoint4.position,Quaternion.identity);
 		newChallenge4.transform.parent=gameObject.transform;
-		counter=1f;
+		counter=2f;
 
 		yield return new WaitForSeconds(1/frequency);
-		// Holding counter at 1 until the cycle finishes stops a new cycle from overlapping this
-		// one.
+		// Each wait drains the counter by 1, so holding it at 2 until here stops a new cycle from
+		// overlapping this one.
 		counter=1f;
 	}
 }
