@@ -123,7 +123,7 @@ public class JobTests {
 		Assert.Equal (new [] { 0.5f, 1, -4.5f, -4 }, spawned.Take (4).Select (s => s.at.y));
 		Assert.All (spawned, s => Assert.Equal (12, s.at.x, 0.2));
 		Assert.DoesNotContain (spawned [0].obstacle.gameObject, Engine.objects);
-		// At ten frames a second a wait ends after the counter runs out: no second cycle starts.
+		// At ten frames a second, five fixed steps run before each wait ends: still no second cycle starts.
 		Engine.Load (1);
 		Find ("bird").SetActive (false);
 		for (int frame = 0; frame < 25; frame++)
