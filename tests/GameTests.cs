@@ -4,8 +4,8 @@ using Xunit;
 // The stand-in is one global engine: tests run one at a time.
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-public class JobTests {
-	public JobTests () {
+public class GameTests {
+	public GameTests () {
 		PlayerPrefs.path = Path.Combine (Path.GetTempPath (), Guid.NewGuid () + ".txt");
 		Time.timeScale = 1;
 		Example.Register ();
